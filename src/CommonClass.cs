@@ -33,12 +33,13 @@ namespace DortaRix{
             _Request.UserAgent = "Mozilla/5.0 (compatible; MSIE 10.0; Windows NT 6.2; Trident/6.0)";
 
             try{
-                // The response and reader are not disposed here.
-                var _Response = (HttpWebResponse) _Request.GetResponse();
-                if (_Response.StatusCode == HttpStatusCode.OK){
-                    var _Stream = new StreamReader(_Response.GetResponseStream(), Encoding.GetEncoding("utf-8"));
-                    var htmlString = _Stream.ReadToEnd();
-                    return htmlString;
+                // The response is disposed so that its connection goes back to the pool.
+                using (var _Response = (HttpWebResponse) _Request.GetResponse()){
+                    if (_Response.StatusCode == HttpStatusCode.OK){
+                        var _Stream = new StreamReader(_Response.GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                        var htmlString = _Stream.ReadToEnd();
+                        return htmlString;
+                    }
                 }
                 // A non-OK status returns null, while an exception returns its text, so callers
                 // cannot tell page content from an error message.
