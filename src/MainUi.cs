@@ -342,6 +342,9 @@ namespace DortaRix
 		private void MainUi_Load(object sender, EventArgs e)
 		{
 			axWindowsMediaPlayer1.settings.volume = 90;
+			// The hidden result label gets its handle here on the UI thread; the worker threads
+			// below show it, and a handle they created would never be painted.
+			IntPtr labResultHandle = labResult.Handle;
 			bdMusicRadbtn.Checked = true;
 			mrtzmp3Radbtn.Enabled = false;
 			InitStart();
@@ -958,7 +961,9 @@ namespace DortaRix
 				labResult.Text = "该项暂不支持无损下载！";
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(delegate
+			// Runs on the UI thread, so that the download reports its progress there as the normal
+			// download does, rather than on several pool threads at once.
+			Invoke((MethodInvoker)delegate
 			{
 				int num = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
 				// A BitRateA of "mp3" marks a Baidu entry that has no lossless file, so only other
