@@ -22,13 +22,11 @@ namespace Ivony.Html{
         string Value();
     }
 
-    class HtmlNode : IHtmlElement, IHtmlAttribute{
+    class HtmlNode : IHtmlElement{
         readonly IParentNode _node;
-        readonly string _value;
 
-        public HtmlNode(IParentNode node, string value = null){
+        public HtmlNode(IParentNode node){
             _node = node;
-            _value = value;
         }
 
         public IEnumerable<IHtmlElement> Find(string selector){
@@ -41,11 +39,19 @@ namespace Ivony.Html{
 
         public IHtmlAttribute Attribute(string name){
             var value = ((IElement) _node).GetAttribute(name);
-            return value == null ? null : new HtmlNode(null, value);
+            return value == null ? null : new HtmlAttribute(value);
         }
 
         public string InnerText(){
             return ((INode) _node).TextContent;
+        }
+    }
+
+    class HtmlAttribute : IHtmlAttribute{
+        readonly string _value;
+
+        public HtmlAttribute(string value){
+            _value = value;
         }
 
         public string Value(){
