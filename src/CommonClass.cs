@@ -46,6 +46,9 @@ namespace DortaRix{
                 return null;
             }
             catch (Exception ex){
+                // An error response is closed too, so that its connection goes back to the pool.
+                var webException = ex as WebException;
+                if (webException != null && webException.Response != null) webException.Response.Close();
                 return ex.ToString();
             }
         }

@@ -28,7 +28,7 @@ namespace DortaRix.SHMusic{
         ///     获取会话码，失败时抛出异常
         /// </summary>
         public static void SetSesionCode(){
-            using (var response = (HttpWebResponse) CreateRequest(Host + "/", "").GetResponse()){
+            using (var response = GetResponse(CreateRequest(Host + "/", ""))){
                 var match = Regex.Match(response.Headers["Set-Cookie"] ?? "", "sessioncode=([0-9a-fA-F]+)");
                 if (!match.Success) throw new WebException("没有取得会话码");
                 CommonData.SessionId = match.Value;
@@ -73,7 +73,7 @@ namespace DortaRix.SHMusic{
         public static string GetListenUrl(string listenUrl){
             var request = CreateRequest(listenUrl, CommonData.ListenAtuvc);
             request.AllowAutoRedirect = false;
-            using (var response = (HttpWebResponse) request.GetResponse()){
+            using (var response = GetResponse(request)){
                 return response.Headers["Location"];
             }
         }
@@ -87,7 +87,7 @@ namespace DortaRix.SHMusic{
                     var request = CreateRequest(GetListenUrl(sr.ListenUrl), CommonData.DownAtuvc);
                     request.Method = "HEAD";
                     double size;
-                    using (var response = request.GetResponse()){
+                    using (var response = GetResponse(request)){
                         size = response.ContentLength;
                     }
                     var time = sr.时长.Split(':');
@@ -109,8 +109,21 @@ namespace DortaRix.SHMusic{
             return request;
         }
 
+        /// <summary>
+        ///     取得响应；出错时先关闭错误响应，使连接回到连接池
+        /// </summary>
+        private static WebResponse GetResponse(WebRequest request){
+            try{
+                return request.GetResponse();
+            }
+            catch (WebException ex){
+                if (ex.Response != null) ex.Response.Close();
+                throw;
+            }
+        }
+
         private static string GetHtml(string url, string atuvc){
-            using (var response = CreateRequest(url, atuvc).GetResponse()){
+            using (var response = GetResponse(CreateRequest(url, atuvc))){
                 return new StreamReader(response.GetResponseStream(), Encoding.UTF8).ReadToEnd();
             }
         }
