@@ -249,6 +249,8 @@ class Handler(BaseHTTPRequestHandler):
                            % (esc(s["artist"]), esc(s["title"]), s["seconds"] // 60, s["seconds"] % 60, s["id"])
                            for s in found[start:start + 20])
             return 200, "text/html; charset=utf-8", page('<span id="count">%d</span>%s' % (len(found), rows)), []
+        # The file is named as the site's own are, so the player reports "Get_a_a" as its title
+        # and MainUi shows the grid's names instead.
         if path == "/listen.php" and q.get("id") in BY_ID:
             song = BY_ID[q["id"]]
             return 302, "text/plain", "", [("Location", "http://mrtzcmp3.net/dl/%d/%s_Get_a_a.mp3" % (song["kbps"], song["id"]))]
