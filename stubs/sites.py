@@ -249,8 +249,8 @@ class Handler(BaseHTTPRequestHandler):
                            % (esc(s["artist"]), esc(s["title"]), s["seconds"] // 60, s["seconds"] % 60, s["id"])
                            for s in found[start:start + 20])
             return 200, "text/html; charset=utf-8", page('<span id="count">%d</span>%s' % (len(found), rows)), []
-        # The file is named as the site's own are, so the player reports "Get_a_a" as its title
-        # and MainUi shows the grid's names instead.
+        # The player reports an untagged file's name as its title; MainUi shows the grid's names
+        # for a title holding "Get_a_a", so the file name carries it.
         if path == "/listen.php" and q.get("id") in BY_ID:
             song = BY_ID[q["id"]]
             return 302, "text/plain", "", [("Location", "http://mrtzcmp3.net/dl/%d/%s_Get_a_a.mp3" % (song["kbps"], song["id"]))]
