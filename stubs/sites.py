@@ -47,9 +47,13 @@ def flac_size(song):
     return song["seconds"] * FLAC_KBPS * 125
 
 
+def words(text):
+    return [w.lower() for w in re.split(r"[ +]+", text) if w]
+
+
 def search(text):
-    words = [w.lower() for w in re.split(r"[ +]+", text) if w]
-    return [s for s in SONGS if words and all(w in (s["artist"] + " - " + s["title"]).lower() for w in words)]
+    terms = words(text)
+    return [s for s in SONGS if terms and all(w in (s["artist"] + " - " + s["title"]).lower() for w in terms)]
 
 
 def esc(text):
@@ -154,10 +158,10 @@ class Handler(BaseHTTPRequestHandler):
         if path == "/announcements":
             return 200, "application/json", '{"collection":[]}', []
         if path == "/search":
-            text = q.get("q", "")
+            found = search(q.get("q", ""))
             users = [{"kind": "user", "username": a} for a in dict.fromkeys(
-                s["artist"] for s in search(text) if all(w.lower() in s["artist"].lower() for w in text.split()))]
-            tracks = [self.track(s) for s in search(text)]
+                s["artist"] for s in found if all(w in s["artist"].lower() for w in words(q.get("q", ""))))]
+            tracks = [self.track(s) for s in found]
             offset, limit = int(q.get("offset", 0)), int(q.get("limit", 20))
             found = users + tracks
             return 200, "application/json", js({"collection": found[offset:offset + limit],
