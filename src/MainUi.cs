@@ -165,11 +165,11 @@ namespace DortaRix
 				return;
 			}
 			DisableControls();
-			try
+			// The fetch runs on a pool thread so the form stays responsive. Controls are
+			// disabled until the first result list is bound; a failed search enables them again.
+			ThreadPool.QueueUserWorkItem(delegate
 			{
-				// The fetch runs on a pool thread so the form stays responsive. Controls are
-				// disabled until the first result list is bound.
-				ThreadPool.QueueUserWorkItem(delegate
+				try
 				{
 					Thread.CurrentThread.IsBackground = true;
 					string searchText = txtSearch.Text.Trim();
@@ -288,12 +288,13 @@ namespace DortaRix
 						labResult.Text = "解析完毕!";
 						ThreadFunction();
 					}
-				});
-			}
-			catch
-			{
-				labResult.Text = "搜索失败，请重新尝试。";
-			}
+				}
+				catch
+				{
+					labResult.Text = "搜索失败，请重新尝试。";
+					EnableControls();
+				}
+			});
 			_isNextbtnClick = false;
 		}
 
@@ -422,8 +423,10 @@ namespace DortaRix
 
 		private void dataGridView1_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
 		{
-			if (e.Button == MouseButtons.Right)
+			if (e.Button == MouseButtons.Right && e.RowIndex >= 0)
 			{
+				// The right-clicked row becomes the selected one, which the menu items act on.
+				dataGridView1.CurrentCell = dataGridView1.Rows[e.RowIndex].Cells[1];
 				// The four fixed items come first. Anything at index 4 is the "search this artist"
 				// entry from an earlier right-click, so it is removed before a new one is added.
 				if (dgvMenu.Items.Count > 4)

@@ -93,6 +93,35 @@ public class WindowTests : IDisposable{
     }
 
     [Fact]
+    public void FailedSearchSaysSoAndEnablesTheControls(){
+        OnWindowThread(() => {
+            CommonData.Cookie = CommonData.CookieHeader + "; sessioncode=0123; ";
+            Field<RadioButton>("mrtzmp3Radbtn").Checked = true;
+            Field<TextBox>("txtSearch").Text = "love";
+            Click("btnSearch_Click");
+            Pump(() => Label == "搜索失败，请重新尝试。" && Field<Button>("btnSearch").Enabled);
+        });
+    }
+
+    void RightClick(int row){
+        var args = new DataGridViewCellMouseEventArgs(1, row, 0, 0, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+        typeof(MainUi).GetMethod("dataGridView1_CellMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, new object[]{null, args});
+    }
+
+    [Fact]
+    public void RightClickOffersToSearchTheRowButNotTheHeader(){
+        OnWindowThread(() => {
+            SearchAndSelect("bdMusicRadbtn", "Adele", "解析完毕!");
+            var menu = Field<ContextMenuStrip>("dgvMenu");
+            RightClick(-1);
+            Assert.Equal(4, menu.Items.Count);
+            RightClick(0);
+            Assert.Equal("搜索:Adele - Someone Like You", menu.Items[4].Text);
+            menu.Close();
+        });
+    }
+
+    [Fact]
     public void XiamiDownloadGetsTagsAndCover(){
         OnWindowThread(() => {
             SearchAndSelect("xiamiRadbtn", "晴天", "解析完毕，共搜到1条");
