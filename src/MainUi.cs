@@ -778,13 +778,14 @@ namespace DortaRix
 		}
 
 		/// <summary>
-		/// Sorts numerically in descending order, after removing the "kbps" suffix. SortById and
-		/// SortBySize also sort descending, while the text comparers sort ascending and ordinal.
+		/// Sorts numerically in descending order, after removing the "kbps" suffix; a row that has no
+		/// bitrate or size yet counts as 0. SortById and SortBySize also sort descending, while the
+		/// text comparers sort ascending and ordinal.
 		/// </summary>
 		private static int SortByBitRate(SongResult s1, SongResult s2)
 		{
-			int x = Convert.ToInt32(s1.比特率.Replace("kbps", ""));
-			return Convert.ToInt32(s2.比特率.Replace("kbps", "")).CompareTo(x);
+			int x = Convert.ToInt32(s1.比特率?.Replace("kbps", ""));
+			return Convert.ToInt32(s2.比特率?.Replace("kbps", "")).CompareTo(x);
 		}
 
 		private static int SortById(SongResult s1, SongResult s2)
@@ -809,8 +810,8 @@ namespace DortaRix
 
 		private static int SortBySize(SongResult s1, SongResult s2)
 		{
-			double x = Convert.ToDouble(s1.大小.Replace("MB", ""));
-			return Convert.ToDouble(s2.大小.Replace("MB", "")).CompareTo(x);
+			double x = Convert.ToDouble(s1.大小?.Replace("MB", ""));
+			return Convert.ToDouble(s2.大小?.Replace("MB", "")).CompareTo(x);
 		}
 
 		private static int SortBySongTime(SongResult s1, SongResult s2)

@@ -43,5 +43,7 @@ public class UnitTests{
         Assert.Equal("C,a,b", Sorted("SortByArtistName", s => s.艺术家, a, b, c));
         Assert.Equal("Z,y,晴天", Sorted("SortBySongName", s => s.曲名, a, b, c));
         Assert.Equal("02:00,03:30,10:00", Sorted("SortBySongTime", s => s.时长, a, b, c));
+        Assert.Equal("128kbps,", Sorted("SortByBitRate", s => s.比特率, new SongResult(), c));
+        Assert.Equal("1MB,", Sorted("SortBySize", s => s.大小, new SongResult(), c));
     }
 }
