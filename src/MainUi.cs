@@ -909,6 +909,7 @@ namespace DortaRix
 			{
 				DataSource = _srList
 			};
+			InitDataGrid();
 			dataGridView1.Refresh();
 		}
 
