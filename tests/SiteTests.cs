@@ -30,9 +30,10 @@ public class SiteTests{
     }
 
     [Fact]
-    public void BaiduPagesByStartAndFindsNothingForNoMatch(){
+    public void BaiduPagesByStartAndFindsNothingForNoMatchOrAFailedPage(){
         var second = BaiduMusic.GetSongResults(Baidu("love", 20));
         Assert.Equal(new[]{"1|Tina Turner", "2|张学友", "3|Dido"}, second.Select(s => s.Id + "|" + s.艺术家));
+        Assert.Empty(BaiduMusic.GetSongResults("http://music.baidu.com/search/missing"));
         Assert.Empty(BaiduMusic.GetSongResults(Baidu("nosuchsong", 0)));
     }
 

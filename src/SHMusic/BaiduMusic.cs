@@ -26,7 +26,7 @@ namespace DortaRix.SHMusic{
         /// </summary>
         /// <returns>返回歌曲数量</returns>
         public static int GetResCount(string url){
-            // Any load or parse failure yields 0 and leaves _spans as it was before the call.
+            // Any load or parse failure yields 0 and clears _spans, so no earlier search's rows remain.
             try{
                 JumonyParser parser = new JumonyParser();
                 IHtmlDocument document = parser.LoadDocument(url, Encoding.UTF8, true);
@@ -34,6 +34,7 @@ namespace DortaRix.SHMusic{
                 return _spans == null ? 0 : _spans.Count();
             }
             catch (Exception){
+                _spans = null;
                 return 0;
             }
         }
@@ -88,59 +89,60 @@ namespace DortaRix.SHMusic{
         /// <returns>返回基本信息+二次解析总结果</returns>
         public static List<SongResult> SecondProcResults(List<SongResult> srSongResults){
             // One WebClient is reused for every song in the list.
-            var webClient = new System.Net.WebClient();
-            foreach (SongResult sr in srSongResults){
-                string htmlInfo;
-                try{
-                    // Rows without a song id are skipped and keep only their basic fields.
-                    if (string.IsNullOrEmpty(sr.BitRateA)) continue;
-                    htmlInfo =
-                        webClient.DownloadString("http://musicmini.baidu.com/app/link/getLinks.php?linkType=1&isLogin=1&clientVer=8.1.0.8&isHq=1&songAppend=&isCloud=0&hasMV=1&songId=" +
-                                                 sr.BitRateA);
-                }
-                catch (Exception){
-                    // An empty string makes the regex below find nothing, so a failed request
-                    // falls through to the second service.
-                    htmlInfo = string.Empty;
-                }
-
-                // Groups: 1 link, 2 format, 3 size in bytes, 4 kbps, 5 duration in seconds.
-                var matches = Regex.Matches(htmlInfo, @"(?<=file_id[\s\S]+?url"":\s*"")([\s\S]+?)(?:""?"",""display_url""[\s\S]+?format"":\s*"")([^""]+)(?:"",[\s\S]+?""size"":\s*)(\d+)(?:,\s*""kbps"":\s*)(\d+)(?:,\s*""duration"":\s*)(\d+)(?=,)");
-                if (matches.Count <= 0){
-                    //解析道[百度官网]的MP3
+            using (var webClient = new System.Net.WebClient()){
+                foreach (SongResult sr in srSongResults){
+                    string htmlInfo;
                     try{
-                        // If this request fails, the row keeps its song id in BitRateA and gets no
-                        // links.
-                        htmlInfo = CommonClass.GetHtmlContent("http://music.baidu.com/data/music/fmlink?songIds=" + sr.BitRateA + "&type=mp3&rate=320");
+                        // Rows without a song id are skipped and keep only their basic fields.
+                        if (string.IsNullOrEmpty(sr.BitRateA)) continue;
+                        htmlInfo =
+                            webClient.DownloadString("http://musicmini.baidu.com/app/link/getLinks.php?linkType=1&isLogin=1&clientVer=8.1.0.8&isHq=1&songAppend=&isCloud=0&hasMV=1&songId=" +
+                                                     sr.BitRateA);
                     }
                     catch (Exception){
-                        continue;
+                        // An empty string makes the regex below find nothing, so a failed request
+                        // falls through to the second service.
+                        htmlInfo = string.Empty;
                     }
 
-                    // Groups here are ordered differently: 1 duration, 2 link, 3 size.
-                    matches = Regex.Matches(htmlInfo, "(?<=\"time\":)(\\d+)(?:[\\s\\S]+?songLink\":\")([^\"]+?)(?:\",[\\s\\S]+?size\":)(\\d+)(?=,\")");
-                    if (matches.Count <= 0) continue;
-                    sr.比特率 = "128kbps";
-                    // Bytes to megabytes with two decimals, e.g. 5242880 becomes "5MB".
-                    sr.大小 = Math.Round(Convert.ToDouble(matches[0].Groups[3].Value) / 1024 / 1024, 2) + "MB";
-                    sr.时长 = NumToTime(Convert.ToInt32(matches[0].Groups[1].Value));
-                    sr.BitRateA = "mp3";
-                    sr.ListenUrl = sr.DownUrl = UnicodeToString(matches[0].Groups[2].Value).Replace("\\", "");
+                    // Groups: 1 link, 2 format, 3 size in bytes, 4 kbps, 5 duration in seconds.
+                    var matches = Regex.Matches(htmlInfo, @"(?<=file_id[\s\S]+?url"":\s*"")([\s\S]+?)(?:""?"",""display_url""[\s\S]+?format"":\s*"")([^""]+)(?:"",[\s\S]+?""size"":\s*)(\d+)(?:,\s*""kbps"":\s*)(\d+)(?:,\s*""duration"":\s*)(\d+)(?=,)");
+                    if (matches.Count <= 0){
+                        //解析道[百度官网]的MP3
+                        try{
+                            // If this request fails, the row keeps its song id in BitRateA and gets no
+                            // links.
+                            htmlInfo = CommonClass.GetHtmlContent("http://music.baidu.com/data/music/fmlink?songIds=" + sr.BitRateA + "&type=mp3&rate=320");
+                        }
+                        catch (Exception){
+                            continue;
+                        }
+
+                        // Groups here are ordered differently: 1 duration, 2 link, 3 size.
+                        matches = Regex.Matches(htmlInfo, "(?<=\"time\":)(\\d+)(?:[\\s\\S]+?songLink\":\")([^\"]+?)(?:\",[\\s\\S]+?size\":)(\\d+)(?=,\")");
+                        if (matches.Count <= 0) continue;
+                        sr.比特率 = "128kbps";
+                        // Bytes to megabytes with two decimals, e.g. 5242880 becomes "5MB".
+                        sr.大小 = Math.Round(Convert.ToDouble(matches[0].Groups[3].Value) / 1024 / 1024, 2) + "MB";
+                        sr.时长 = NumToTime(Convert.ToInt32(matches[0].Groups[1].Value));
+                        sr.BitRateA = "mp3";
+                        sr.ListenUrl = sr.DownUrl = UnicodeToString(matches[0].Groups[2].Value).Replace("\\", "");
+                    }
+                    else{
+                        //百度MP3
+                        sr.比特率 = matches[0].Groups[4].Value + "kbps";
+                        sr.大小 = Math.Round(Convert.ToDouble(matches[0].Groups[3].Value) / 1024 / 1024, 2) + "MB";
+                        sr.时长 = NumToTime(Convert.ToInt32(matches[0].Groups[5].Value));
+                        sr.BitRateA = matches[0].Groups[2].Value;
+                        sr.DownUrl = matches[0].Groups[1].Value.Replace("\\", "");
+                        sr.ListenUrl = matches[0].Groups[1].Value.Replace("\\", "");
+                    }
+                    // When a second format is listed and the first is flac, the second entry's link is
+                    // used for listening while the flac link stays the download.
+                    if (matches.Count <= 1) continue;
+                    if (sr.BitRateA == "flac")
+                        sr.ListenUrl = matches[1].Groups[1].Value.Replace("\\", "");
                 }
-                else{
-                    //百度MP3
-                    sr.比特率 = matches[0].Groups[4].Value + "kbps";
-                    sr.大小 = Math.Round(Convert.ToDouble(matches[0].Groups[3].Value) / 1024 / 1024, 2) + "MB";
-                    sr.时长 = NumToTime(Convert.ToInt32(matches[0].Groups[5].Value));
-                    sr.BitRateA = matches[0].Groups[2].Value;
-                    sr.DownUrl = matches[0].Groups[1].Value.Replace("\\", "");
-                    sr.ListenUrl = matches[0].Groups[1].Value.Replace("\\", "");
-                }
-                // When a second format is listed and the first is flac, the second entry's link is
-                // used for listening while the flac link stays the download.
-                if (matches.Count <= 1) continue;
-                if (sr.BitRateA == "flac")
-                    sr.ListenUrl = matches[1].Groups[1].Value.Replace("\\", "");
             }
             return srSongResults;
         }
