@@ -33,12 +33,13 @@ namespace DortaRix{
             _Request.UserAgent = "Mozilla/5.0 (compatible; MSIE 10.0; Windows NT 6.2; Trident/6.0)";
 
             try{
-                // The response is disposed so that its connection goes back to the pool.
+                // The response and its reader are disposed so that the connection goes back to the pool.
                 using (var _Response = (HttpWebResponse) _Request.GetResponse()){
                     if (_Response.StatusCode == HttpStatusCode.OK){
-                        var _Stream = new StreamReader(_Response.GetResponseStream(), Encoding.GetEncoding("utf-8"));
-                        var htmlString = _Stream.ReadToEnd();
-                        return htmlString;
+                        using (var _Stream = new StreamReader(_Response.GetResponseStream(), Encoding.GetEncoding("utf-8"))){
+                            var htmlString = _Stream.ReadToEnd();
+                            return htmlString;
+                        }
                     }
                 }
                 // A non-OK status returns null, while an exception returns its text, so callers
@@ -74,10 +75,10 @@ namespace DortaRix{
                 }
                 //十进制编码转为16
                 var hex = Convert.ToString(int.Parse(tempStr), 16);
-                //UTF-16再转为Ａｎｓｉ
-                var temp = Encoding.Unicode.GetString(BitConverter.GetBytes(Convert.ToInt32(hex, 16))).Replace("\0", "");
-                // The code point's four little-endian bytes are read as UTF-16 and zero chars
-                // dropped, so only values up to 0xFFFF come out as one char.
+                //UTF-32再转为字符串
+                var temp = Encoding.UTF32.GetString(BitConverter.GetBytes(Convert.ToInt32(hex, 16))).Replace("\0", "");
+                // The code point's four little-endian bytes are read as UTF-32 and zero chars
+                // dropped, so a value above 0xFFFF comes out as its surrogate pair.
                 text = text.Replace(s.ToString(), temp);
             }
             return text;
@@ -92,8 +93,10 @@ namespace DortaRix{
             var key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\");
             if (key == null) return "iexplore.exe";
             var path = key.GetValue("").ToString();
+            key.Close();
             // Takes the text between the first pair of quotes; a command that does not start with
-            // a quote makes IndexOf return -1 and Substring throw.
+            // a quote is taken up to its first space.
+            if (!path.StartsWith("\"", StringComparison.Ordinal)) return path.Split(' ')[0];
             return path.Substring(1, path.IndexOf("\"", 1, StringComparison.Ordinal) - 1);
         }
 }
