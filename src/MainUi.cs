@@ -185,7 +185,7 @@ namespace DortaRix
 						{
 							" "
 						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", array2);
+						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
 						// start is an item offset here, and the next/previous buttons step it by
 						// 20 to match size=20. For example, the second page is start=20.
 						cUrl2 = "http://music.baidu.com/search/song?key=" + text9 + "&start=" + start + "&size=20";
@@ -197,7 +197,7 @@ namespace DortaRix
 					{
 						labResult.Text = "正在搜索SoundCloud....";
 						labResult.Visible = true;
-						cUrl2 = "https://api.sndcdn.com/search?q=" + txtSearch.Text.Trim() + "&facet=model&limit=20&offset=" + start + "&linked_partitioning=1&client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
+						cUrl2 = "https://api.sndcdn.com/search?q=" + Uri.EscapeDataString(txtSearch.Text.Trim()) + "&facet=model&limit=20&offset=" + start + "&linked_partitioning=1&client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
 						labResult.Text = "正在解析，请稍候…";
 						_srList = SoundCloudMusic.GetSongResults(cUrl2);
 						labResult.Text = "解析完毕，共搜到" + _srList.Count + "条结果！";
@@ -210,7 +210,7 @@ namespace DortaRix
 						{
 							" "
 						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", array2);
+						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
 						// Xiami, the cloud-disk search and Mrtzcmp3 take a 1-based page number, so
 						// the 0-based page counter kept in Tag is shifted by one.
 						cUrl2 = "http://www.xiami.com/search/song/page/" + (start + 1) + "?spm=a1z1s.3521869.0.0.S0c1wl&key=" + text9;
@@ -224,7 +224,7 @@ namespace DortaRix
 						{
 							" "
 						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", array2);
+						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
 						labResult.Text = "正在搜索百度云盘....";
 						labResult.Visible = true;
 						cUrl2 = "http://www.haatoo.com/query/" + text9 + "/" + (start + 1);
