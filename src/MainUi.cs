@@ -271,20 +271,21 @@ namespace DortaRix
 					// _srList has been re-sorted.
 					_oldsrList = new List<SongResult>(_srList.ToArray());
 					// The first list is shown before the slower bitrate pass below. That pass then
-					// replaces _srList and rebinds the grid a second time.
+					// fills in the same rows and rebinds the grid a second time, keeping a sort or a
+					// newer search that the user started meanwhile.
 					ThreadFunction();
 					EnableControls();
 					if (mrtzmp3Radbtn.Checked)
 					{
 						labResult.Text = "正在解析比特率...";
-						_srList = MrtzcMusic.SecondPorcList(_srList);
+						MrtzcMusic.SecondPorcList(_srList);
 						labResult.Text = "解析完毕!";
 						ThreadFunction();
 					}
 					else if (bdMusicRadbtn.Checked)
 					{
 						labResult.Text = "正在解析比特率...";
-						_srList = BaiduMusic.SecondProcResults(_srList);
+						BaiduMusic.SecondProcResults(_srList);
 						labResult.Text = "解析完毕!";
 						ThreadFunction();
 					}
