@@ -594,7 +594,7 @@ namespace DortaRix
 				text5 = text5.Replace("_1.", "_5.");
 			}
 			string coverName = ToFileName(CommonData.SongId + ".jpg");
-			new WebClient().DownloadFile(text5, coverName);
+			new WebClient().DownloadFile(text5, Path.Combine(Application.StartupPath, coverName));
 			Thread.Sleep(1000);
 			ID3v1 iD3v = new ID3v1(CommonData.FileName, create: true);
 			ID3v2 iD3v2 = new ID3v2(CommonData.FileName, create: true);
