@@ -714,7 +714,7 @@ namespace DortaRix
 				return;
 			}
 			FileStream fileStream = File.Create(path);
-			byte[] bytes = Encoding.Default.GetBytes(text);
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
 			fileStream.Write(bytes, 0, bytes.Length);
 			fileStream.Close();
 			txtDownAdd.Text = text;
