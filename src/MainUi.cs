@@ -738,11 +738,11 @@ namespace DortaRix
 			{
 				playTimer.Start();
 			}
-			// When a track ends, the next row is selected and played. Row Id equals position + 1,
-			// so rows[Id] is the next row, and the last Id (equal to Rows.Count) wraps to row 0.
+			// When a track ends, the next row in the grid's order is selected and played, and the
+			// last row wraps to row 0.
 			if (axWindowsMediaPlayer1.playState == WMPLib.WMPPlayState.wmppsMediaEnded)
 			{
-				dataGridView1.CurrentCell = ((Convert.ToInt32(dataGridView1.SelectedCells[0].OwningRow.Cells[0].Value) == dataGridView1.Rows.Count) ? dataGridView1.Rows[0].Cells[1] : dataGridView1.Rows[Convert.ToInt32(dataGridView1.SelectedCells[0].OwningRow.Cells[0].Value)].Cells[2]);
+				dataGridView1.CurrentCell = ((dataGridView1.SelectedCells[0].RowIndex + 1 == dataGridView1.Rows.Count) ? dataGridView1.Rows[0].Cells[1] : dataGridView1.Rows[dataGridView1.SelectedCells[0].RowIndex + 1].Cells[2]);
 				listenMenuItem_Click(listenMenuItem, null);
 			}
 			if (axWindowsMediaPlayer1.playState == WMPLib.WMPPlayState.wmppsPlaying)
