@@ -916,11 +916,11 @@ namespace DortaRix
 
 		/// <summary>
 		/// Shared by every source radio button. Switching source re-runs the current query from the
-		/// first page.
+		/// first page, once, for the button that became checked.
 		/// </summary>
 		private void bdMusicRadbtn_CheckedChanged(object sender, EventArgs e)
 		{
-			if (!string.IsNullOrEmpty(txtSearch.Text))
+			if (((RadioButton)sender).Checked && !string.IsNullOrEmpty(txtSearch.Text))
 			{
 				btnSearch_Click(btnSearch, null);
 			}
