@@ -361,11 +361,15 @@ namespace DortaRix
 			ThreadPool.QueueUserWorkItem(delegate
 			{
 				// This file holds the download folder saved by btnSetDownAdd_Click, including its
-				// trailing backslash.
+				// trailing backslash. The text box is filled on the UI thread, which is laying it out
+				// as the window shows.
 				string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\musicspy.text";
 				if (File.Exists(path))
 				{
-					txtDownAdd.Text = File.ReadAllText(path);
+					txtDownAdd.Invoke((MethodInvoker)delegate
+					{
+						txtDownAdd.Text = File.ReadAllText(path);
+					});
 				}
 				try
 				{
