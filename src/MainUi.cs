@@ -173,63 +173,54 @@ namespace DortaRix
 				{
 					Thread.CurrentThread.IsBackground = true;
 					string searchText = txtSearch.Text.Trim();
-					string[] array2;
-					string text9;
-					string cUrl2;
-					int num2;
+					string[] words;
+					string keyword;
+					string cUrl;
+					int resCount;
 					if (bdMusicRadbtn.Checked)
 					{
 						labResult.Text = "正在搜索百度音乐....";
 						labResult.Visible = true;
-						array2 = searchText.Split(new string[1]
-						{
-							" "
-						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
+						words = searchText.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
+						keyword = string.Join("+", Array.ConvertAll(words, Uri.EscapeDataString));
 						// start is an item offset here, and the next/previous buttons step it by
 						// 20 to match size=20. For example, the second page is start=20.
-						cUrl2 = "http://music.baidu.com/search/song?key=" + text9 + "&start=" + start + "&size=20";
+						cUrl = "http://music.baidu.com/search/song?key=" + keyword + "&start=" + start + "&size=20";
 						labResult.Text = "正在解析，请稍候…";
-						_srList = BaiduMusic.GetSongResults(cUrl2);
+						_srList = BaiduMusic.GetSongResults(cUrl);
 						labResult.Text = "解析完毕，共搜到" + _srList.Count + "条结果！";
 					}
 					else if (sdRadbtn.Checked)
 					{
 						labResult.Text = "正在搜索SoundCloud....";
 						labResult.Visible = true;
-						cUrl2 = "https://api.sndcdn.com/search?q=" + Uri.EscapeDataString(txtSearch.Text.Trim()) + "&facet=model&limit=20&offset=" + start + "&linked_partitioning=1&client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
+						cUrl = "https://api.sndcdn.com/search?q=" + Uri.EscapeDataString(txtSearch.Text.Trim()) + "&facet=model&limit=20&offset=" + start + "&linked_partitioning=1&client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
 						labResult.Text = "正在解析，请稍候…";
-						_srList = SoundCloudMusic.GetSongResults(cUrl2);
+						_srList = SoundCloudMusic.GetSongResults(cUrl);
 						labResult.Text = "解析完毕，共搜到" + _srList.Count + "条结果！";
 					}
 					else if (xiamiRadbtn.Checked)
 					{
 						labResult.Text = "正在搜索虾米音乐....";
 						labResult.Visible = true;
-						array2 = searchText.Split(new string[1]
-						{
-							" "
-						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
+						words = searchText.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
+						keyword = string.Join("+", Array.ConvertAll(words, Uri.EscapeDataString));
 						// Xiami, the cloud-disk search and Mrtzcmp3 take a 1-based page number, so
 						// the 0-based page counter kept in Tag is shifted by one.
-						cUrl2 = "http://www.xiami.com/search/song/page/" + (start + 1) + "?spm=a1z1s.3521869.0.0.S0c1wl&key=" + text9;
+						cUrl = "http://www.xiami.com/search/song/page/" + (start + 1) + "?spm=a1z1s.3521869.0.0.S0c1wl&key=" + keyword;
 						labResult.Text = "正在解析，请稍候…";
-						_srList = XiamiMusic.GetSongResults(cUrl2);
+						_srList = XiamiMusic.GetSongResults(cUrl);
 						labResult.Text = "解析完毕，共搜到" + _srList.Count + "条结果！";
 					}
 					else if (bdPanRadbtn.Checked)
 					{
-						array2 = searchText.Split(new string[1]
-						{
-							" "
-						}, StringSplitOptions.RemoveEmptyEntries);
-						text9 = string.Join("+", Array.ConvertAll(array2, Uri.EscapeDataString));
+						words = searchText.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
+						keyword = string.Join("+", Array.ConvertAll(words, Uri.EscapeDataString));
 						labResult.Text = "正在搜索百度云盘....";
 						labResult.Visible = true;
-						cUrl2 = "http://www.haatoo.com/query/" + text9 + "/" + (start + 1);
+						cUrl = "http://www.haatoo.com/query/" + keyword + "/" + (start + 1);
 						labResult.Text = "正在解析，请稍候…";
-						_srList = PanMusic.GetSongResults(cUrl2);
+						_srList = PanMusic.GetSongResults(cUrl);
 						labResult.Text = "解析完毕，共搜到" + _srList.Count + "条结果！";
 					}
 					else
@@ -247,27 +238,23 @@ namespace DortaRix
 						}
 						labResult.Text = "正在搜索Mrtzcmp3....";
 						labResult.Visible = true;
-						string text10 = searchText.ToLower();
-						array2 = text10.Split(new string[1]
-						{
-							" "
-						}, StringSplitOptions.RemoveEmptyEntries);
+						words = searchText.ToLower().Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
 						// The lowercased terms are joined with %20, and the MD5 hex of that
 						// string, lowercased, is the hash parameter the page URL is built from.
-						text9 = string.Join("%20", array2);
-						string text11 = FormsAuthentication.HashPasswordForStoringInConfigFile(text9, "MD5");
-						if (text11 == null)
+						keyword = string.Join("%20", words);
+						string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(keyword, "MD5");
+						if (hash == null)
 						{
 							return;
 						}
-						cUrl2 = "http://mrtzcmp3.net/pagechange.php?hash=" + text11.ToLower() + "&page=" + (start + 1);
-						num2 = MrtzcMusic.GetResCount(cUrl2, searchText);
+						cUrl = "http://mrtzcmp3.net/pagechange.php?hash=" + hash.ToLower() + "&page=" + (start + 1);
+						resCount = MrtzcMusic.GetResCount(cUrl, searchText);
 						labResult.Text = "正在解析，请稍候…";
 						_srList = MrtzcMusic.GetSongResults(start + 1);
-						labResult.Text = "解析完毕，共搜到" + num2 + "条结果！";
+						labResult.Text = "解析完毕，共搜到" + resCount + "条结果！";
 					}
 					// A snapshot in the order the source returned. Each row's Id is its 1-based
-					// position in this list, so the menu handlers look up num - 1 here even after
+					// position in this list, so the menu handlers look up Id - 1 here even after
 					// _srList has been re-sorted.
 					_oldsrList = new List<SongResult>(_srList.ToArray());
 					// The first list is shown before the slower bitrate pass below. That pass then
@@ -461,79 +448,76 @@ namespace DortaRix
 			songTimer.Stop();
 			// The Id, not the row index, selects the entry in _oldsrList, because the grid may
 			// show a sorted order.
-			int num = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
-			string text;
+			int id = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
+			string url;
 			if (mrtzmp3Radbtn.Checked)
 			{
-				text = MrtzcMusic.GetListenUrl(_oldsrList[num - 1].ListenUrl);
+				url = MrtzcMusic.GetListenUrl(_oldsrList[id - 1].ListenUrl);
 				// The stream needs the source's session cookie, so it is set in WinINet, which the
 				// media player uses for the request.
-				InternetSetCookie(text, "sessioncode", CommonData.SessionId.Replace("sessioncode=", ""));
+				InternetSetCookie(url, "sessioncode", CommonData.SessionId.Replace("sessioncode=", ""));
 			}
 			else if (bdPanRadbtn.Checked)
 			{
 				// Cloud-disk results cannot be streamed, so the link opens in the default browser
 				// instead.
-				text = _oldsrList[num - 1].ListenUrl;
-				Process.Start(CommonClass.GetDefaultWebBrowserFilePath(), text);
+				url = _oldsrList[id - 1].ListenUrl;
+				Process.Start(CommonClass.GetDefaultWebBrowserFilePath(), url);
 				return;
 			}
 			else if (sdRadbtn.Checked)
 			{
-				text = _oldsrList[num - 1].ListenUrl + "?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
+				url = _oldsrList[id - 1].ListenUrl + "?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
 			}
 			else
 			{
-				text = _oldsrList[num - 1].ListenUrl;
+				url = _oldsrList[id - 1].ListenUrl;
 			}
-			axWindowsMediaPlayer1.URL = text;
+			axWindowsMediaPlayer1.URL = url;
 			axWindowsMediaPlayer1.Ctlcontrols.play();
 			songTimer.Start();
 		}
 
 		private void downMenuItem_Click(object sender, EventArgs e)
 		{
-			int num = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
-			string text;
-			string text2;
+			int id = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
+			string url;
 			if (mrtzmp3Radbtn.Checked)
 			{
-				text = MrtzcMusic.GetListenUrl(_oldsrList[num - 1].ListenUrl);
-				text2 = text;
+				url = MrtzcMusic.GetListenUrl(_oldsrList[id - 1].ListenUrl);
 			}
 			else if (bdPanRadbtn.Checked)
 			{
-				text = _oldsrList[num - 1].ListenUrl;
-				Process.Start(CommonClass.GetDefaultWebBrowserFilePath(), text);
+				Process.Start(CommonClass.GetDefaultWebBrowserFilePath(), _oldsrList[id - 1].ListenUrl);
 				return;
 			}
 			else if (sdRadbtn.Checked)
 			{
-				text2 = _oldsrList[num - 1].DownUrl;
-				if (string.IsNullOrEmpty(text2))
+				url = _oldsrList[id - 1].DownUrl;
+				if (string.IsNullOrEmpty(url))
 				{
-					text2 = _oldsrList[num - 1].ListenUrl;
+					url = _oldsrList[id - 1].ListenUrl;
 				}
-				text2 += "?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
+				url += "?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=6cc5caa5";
 			}
 			else
 			{
-				text2 = _oldsrList[num - 1].ListenUrl;
+				url = _oldsrList[id - 1].ListenUrl;
 				// Stores the Xiami song id so the completed-download handler can fetch its
 				// playlist entry for tags.
-				CommonData.SongId = _oldsrList[num - 1].BitRateA;
+				CommonData.SongId = _oldsrList[id - 1].BitRateA;
 			}
 			labResult.Text = "正在下载……";
-			string text3 = txtDownAdd.Text + ToFileName(dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value + ".mp3");
+			string fileName = txtDownAdd.Text + ToFileName(dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value + ".mp3");
 			// A SoundCloud track with no download link is saved from its stream URL, using the
 			// extension held in hidden column 7 instead of .mp3.
-			if (sdRadbtn.Checked && string.IsNullOrEmpty(_oldsrList[num - 1].DownUrl))
+			if (sdRadbtn.Checked && string.IsNullOrEmpty(_oldsrList[id - 1].DownUrl))
 			{
-				text3 = txtDownAdd.Text + ToFileName(dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value + "." + dataGridView1.SelectedCells[0].OwningRow.Cells[7].Value);
+				fileName = txtDownAdd.Text + ToFileName(dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value + "." + dataGridView1.SelectedCells[0].OwningRow.Cells[7].Value);
 			}
 			WebClient webClient = new WebClient();
-			webClient.DownloadFileAsync(new Uri(text2), text3);
-			CommonData.FileName = text3;
+			webClient.DownloadFileAsync(new Uri(url), fileName);
+			CommonData.FileName = fileName;
 			webClient.DownloadProgressChanged += wc_DownloadProgressChanged;
 			webClient.DownloadFileCompleted += wc_DownloadFileCompleted;
 		}
@@ -664,10 +648,10 @@ namespace DortaRix
 		{
 			try
 			{
-				int num = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
+				int id = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
 				if (mrtzmp3Radbtn.Checked)
 				{
-					Clipboard.SetText(MrtzcMusic.GetListenUrl(_oldsrList[num - 1].ListenUrl), TextDataFormat.Text);
+					Clipboard.SetText(MrtzcMusic.GetListenUrl(_oldsrList[id - 1].ListenUrl), TextDataFormat.Text);
 				}
 				else if (sdRadbtn.Checked)
 				{
@@ -975,19 +959,19 @@ namespace DortaRix
 			// download does, rather than on several pool threads at once.
 			Invoke((MethodInvoker)delegate
 			{
-				int num = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
+				int id = Convert.ToInt32(_srList[dataGridView1.SelectedCells[0].RowIndex].Id);
 				// A BitRateA of "mp3" marks a Baidu entry that has no lossless file, so only other
 				// entries are saved as .flac.
-				if (_oldsrList[num - 1].BitRateA == "mp3")
+				if (_oldsrList[id - 1].BitRateA == "mp3")
 				{
 					labResult.Text = "该项暂无无损资源！";
 				}
 				else
 				{
-					string text = _oldsrList[num - 1].DownUrl;
+					string url = _oldsrList[id - 1].DownUrl;
 					string fileName = txtDownAdd.Text + ToFileName(dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value + ".flac");
 					WebClient webClient = new WebClient();
-					webClient.DownloadFileAsync(new Uri(text), fileName);
+					webClient.DownloadFileAsync(new Uri(url), fileName);
 					webClient.DownloadProgressChanged += wc_DownloadProgressChanged;
 					webClient.DownloadFileCompleted += wc_DownloadFileCompleted;
 				}
