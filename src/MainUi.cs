@@ -546,27 +546,27 @@ namespace DortaRix
 				return;
 			}
 			MatchCollection matchCollection = Regex.Matches(htmlContent, "(?<=!\\[CDATA\\[)([\\s\\S]+?)(?=\\])");
-			string text = "";
-			string text2 = "";
-			string text3 = "";
+			string title = "";
+			string album = "";
+			string artist = "";
 			// The first three CDATA values are taken as title, album and artist. Otherwise the
 			// saved file name "artist - title" is split on '-', and its first part is used for
 			// both title and album.
 			if (matchCollection.Count > 2)
 			{
-				text = matchCollection[0].Value;
-				text2 = matchCollection[1].Value;
-				text3 = matchCollection[2].Value;
+				title = matchCollection[0].Value;
+				album = matchCollection[1].Value;
+				artist = matchCollection[2].Value;
 			}
 			else
 			{
 				string fileName = CommonData.FileName;
-				string text4 = fileName.Substring(fileName.LastIndexOf("\\", StringComparison.Ordinal));
-				if (text4.Contains("-"))
+				string name = fileName.Substring(fileName.LastIndexOf("\\", StringComparison.Ordinal));
+				if (name.Contains("-"))
 				{
-					text = text4.Split('-')[0];
-					text3 = text4.Split('-')[1];
-					text2 = text4.Split('-')[0];
+					title = name.Split('-')[0];
+					artist = name.Split('-')[1];
+					album = name.Split('-')[0];
 				}
 			}
 			Match match = Regex.Match(htmlContent, "(?<=pic>)([\\s\\S]+?)(?=</pic>)");
@@ -574,23 +574,23 @@ namespace DortaRix
 			{
 				return;
 			}
-			string text5 = match.Groups[1].Value;
+			string picUrl = match.Groups[1].Value;
 			// The "_1." part of the cover URL is swapped for "_5." to request a different size
 			// variant of the same image.
-			if (text5.Contains("_1."))
+			if (picUrl.Contains("_1."))
 			{
-				text5 = text5.Replace("_1.", "_5.");
+				picUrl = picUrl.Replace("_1.", "_5.");
 			}
 			string coverName = ToFileName(CommonData.SongId + ".jpg");
-			new WebClient().DownloadFile(text5, Path.Combine(Application.StartupPath, coverName));
+			new WebClient().DownloadFile(picUrl, Path.Combine(Application.StartupPath, coverName));
 			Thread.Sleep(1000);
 			ID3v1 iD3v = new ID3v1(CommonData.FileName, create: true);
 			ID3v2 iD3v2 = new ID3v2(CommonData.FileName, create: true);
 			iD3v.HaveTag = true;
-			iD3v.TrackNumber = Convert.ToByte(1);
-			iD3v.Title = CheckIsMoreThanLength(text);
-			iD3v.Artist = CheckIsMoreThanLength(text3);
-			iD3v.Album = CheckIsMoreThanLength(text2);
+			iD3v.TrackNumber = 1;
+			iD3v.Title = CheckIsMoreThanLength(title);
+			iD3v.Artist = CheckIsMoreThanLength(artist);
+			iD3v.Album = CheckIsMoreThanLength(album);
 			iD3v.Comment = "MusicSpy";
 			iD3v.Genre = 1;
 			iD3v.Year = DateTime.Now.Year.ToString(CultureInfo.InvariantCulture);
@@ -600,13 +600,13 @@ namespace DortaRix
 			string path = Path.Combine(Application.StartupPath, coverName);
 			iD3v2.ClearAll();
 			iD3v2.HaveTag = true;
-			iD3v2.SetTextFrame("TIT2", CheckIsMoreThanLength(text));
-			iD3v2.SetTextFrame("TPE1", CheckIsMoreThanLength(text3));
-			iD3v2.SetTextFrame("TALB", CheckIsMoreThanLength(text2));
+			iD3v2.SetTextFrame("TIT2", CheckIsMoreThanLength(title));
+			iD3v2.SetTextFrame("TPE1", CheckIsMoreThanLength(artist));
+			iD3v2.SetTextFrame("TALB", CheckIsMoreThanLength(album));
 			iD3v2.SetTextFrame("TRCK", "1");
 			iD3v2.SetTextFrame("TYER", DateTime.Now.Year.ToString(CultureInfo.InvariantCulture));
 			iD3v2.SetTextFrame("TCON", "Alon");
-			AttachedPictureFrame attachedPictureFrame = new AttachedPictureFrame((FrameFlags)16384, "cover.jpg", TextEncodings.UTF_16, "", AttachedPictureFrame.PictureTypes.Other, new MemoryStream(File.ReadAllBytes(path)));
+			AttachedPictureFrame attachedPictureFrame = new AttachedPictureFrame(FrameFlags.FileAlterPreservation, "cover.jpg", TextEncodings.UTF_16, "", AttachedPictureFrame.PictureTypes.Other, new MemoryStream(File.ReadAllBytes(path)));
 			iD3v2.AttachedPictureFrames.Add(attachedPictureFrame);
 			iD3v2.Save();
 			labResult.Text = "ID3V2 Saved Succeed!";
