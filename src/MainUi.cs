@@ -360,7 +360,7 @@ namespace DortaRix
 				}
 				try
 				{
-					string htmlContent = CommonClass.GetHtmlContent("https://api.sndcdn.com/announcements?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=23362eae");
+					CommonClass.GetHtmlContent("https://api.sndcdn.com/announcements?client_id=YOUR_SOUNDCLOUD_CLIENT_ID&app_version=23362eae");
 				}
 				catch (Exception)
 				{
@@ -379,13 +379,13 @@ namespace DortaRix
 				}
 				try
 				{
-					string input = CommonClass.GetHtmlContent("http://updates.example/version");
-					Match match = Regex.Match(input, "<meta content=.文件名:([\\S\\s]+?)文件大小");
+					string html = CommonClass.GetHtmlContent("http://updates.example/version");
+					Match match = Regex.Match(html, "<meta content=.文件名:([\\S\\s]+?)文件大小");
 					// Takes three characters of the advertised file name and compares them as a
 					// number with the first three characters of ProductVersion, e.g. "1.2". Any
 					// parse or network failure only shows the failed-check message.
-					string s = match.Groups[1].ToString().Trim().Substring(1, 3);
-					if (Convert.ToDouble(s) > Convert.ToDouble(Application.ProductVersion.Substring(0, 3)))
+					string version = match.Groups[1].ToString().Trim().Substring(1, 3);
+					if (Convert.ToDouble(version) > Convert.ToDouble(Application.ProductVersion.Substring(0, 3)))
 					{
 						if (MessageBox.Show("发现新的版本，是否更新？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
 						{
@@ -639,9 +639,7 @@ namespace DortaRix
 
 		private void wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
 		{
-			int progressPercentage = e.ProgressPercentage;
-			string text = progressPercentage + "%";
-			labResult.Text = "已完成：" + text;
+			labResult.Text = "已完成：" + e.ProgressPercentage + "%";
 		}
 
 		private void copyDownLinkMenuItem_Click(object sender, EventArgs e)
@@ -694,18 +692,18 @@ namespace DortaRix
 				return;
 			}
 			string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\musicspy.text";
-			string text = downFolderBrowserDialog.SelectedPath + "\\";
+			string folder = downFolderBrowserDialog.SelectedPath + "\\";
 			if (File.Exists(path))
 			{
-				File.WriteAllText(path, text);
-				txtDownAdd.Text = text;
+				File.WriteAllText(path, folder);
+				txtDownAdd.Text = folder;
 				return;
 			}
 			FileStream fileStream = File.Create(path);
-			byte[] bytes = Encoding.UTF8.GetBytes(text);
+			byte[] bytes = Encoding.UTF8.GetBytes(folder);
 			fileStream.Write(bytes, 0, bytes.Length);
 			fileStream.Close();
-			txtDownAdd.Text = text;
+			txtDownAdd.Text = folder;
 		}
 
 		private void btnClear_Click(object sender, EventArgs e)
@@ -735,28 +733,28 @@ namespace DortaRix
 			}
 			if (axWindowsMediaPlayer1.playState == WMPLib.WMPPlayState.wmppsPlaying)
 			{
-				string text = axWindowsMediaPlayer1.currentMedia.getItemInfo("Title").Trim();
-				if (text.Contains("-"))
+				string title = axWindowsMediaPlayer1.currentMedia.getItemInfo("Title").Trim();
+				if (title.Contains("-"))
 				{
-					text = text.Replace("-", "").Trim();
+					title = title.Replace("-", "").Trim();
 				}
-				string text2 = axWindowsMediaPlayer1.currentMedia.getItemInfo("Author").Trim();
-				if (text2.Contains("-"))
+				string author = axWindowsMediaPlayer1.currentMedia.getItemInfo("Author").Trim();
+				if (author.Contains("-"))
 				{
-					text2 = text2.Replace("-", "").Trim();
+					author = author.Replace("-", "").Trim();
 				}
-				string text3 = text2 + " - " + text;
-				if (text3.Contains(".mrtzcmp3.net"))
+				string playName = author + " - " + title;
+				if (playName.Contains(".mrtzcmp3.net"))
 				{
-					text3 = text3.Replace(".mrtzcmp3.net", "");
+					playName = playName.Replace(".mrtzcmp3.net", "");
 				}
 				// Only Mrtzcmp3 uses the media's own tags. Other sources, and Mrtzcmp3 tags
 				// containing "Get_a_a", show the grid's artist and title instead.
-				if (text3.Contains("Get_a_a") || !mrtzmp3Radbtn.Checked)
+				if (playName.Contains("Get_a_a") || !mrtzmp3Radbtn.Checked)
 				{
-					text3 = dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value;
+					playName = dataGridView1.SelectedCells[0].OwningRow.Cells[1].Value + " - " + dataGridView1.SelectedCells[0].OwningRow.Cells[2].Value;
 				}
-				labPlay.Text = text3.Trim();
+				labPlay.Text = playName.Trim();
 				labPlay.Visible = true;
 			}
 		}
